@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Complet : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

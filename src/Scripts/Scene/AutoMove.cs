@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AutoMove : MonoBehaviour
+{
+    void Update()
+    {
+        transform.Translate(Vector2.left * Time.deltaTime);
+    }
+}
