@@ -58,6 +58,16 @@ public class GameCenter : MonoBehaviour
         {
             MyUpdate += SetObjShowAndHide;
         }
+        foreach (var prefab in PrePrefabs)
+        {
+            AllPrefabs.TryAdd(prefab.name, prefab);
+        }
+    }
+
+    private void Start()
+    {
+        begintime = Time.time;
+        Player.MyPlayerInput.Daifu.Pause.started += OnPauseInput;
     }
 
     public void AddUpdateFunction(float time, UnityAction action, UnityAction Killaction)
@@ -450,6 +460,7 @@ public class GameCenter : MonoBehaviour
         target.transform.rotation = rotation;
         return target;
     }
+    public void PutObject(GameObject go) => PutObject(go, 0);
     public void PutObject(GameObject go, float t)
     {
         if (!pool.ContainsKey(go.name))

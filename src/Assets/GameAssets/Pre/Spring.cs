@@ -13,6 +13,11 @@ public class Spring : MonoBehaviour
     private float connectcd;
 
     public Vector3 PlayerOffset;
+    private void Start()
+    {
+        GameCenter.instance.MyUpdate += MyUpdate;
+        GameCenter.instance.Player.MyPlayerInput.Daifu.Jump.started += eh;
+    }
     void MyUpdate()
     {
         _LineRenderer.SetPosition(0, Point_1.position);

@@ -118,6 +118,12 @@ public class Tree : MonoBehaviour
         }
     }
 
+    private void OnEnable()
+    {
+        GameCenter.instance.MyUpdate += MyUpdate;
+        GameCenter.instance.Player.MyPlayerInput.Daifu.TouchClick.started += Click;
+    }
+
     private void OnDisable()
     {
         GameCenter.instance.Player.MyPlayerInput.Daifu.TouchClick.started -= Click;
