@@ -160,7 +160,7 @@ public static class Host
               $"weapon={(d.WeaponID == 2 ? "RPG" : "霰弹枪")} ammo={gun.BulletCount - (int)Build.Get(gun, "nowbulletcount")}/{gun.BulletCount} reloading={gun.Reloading} ground={d.isground}");
         foreach (var z in EngineHost.FindAll<Zombie>().Concat(EngineHost.SceneObjects.Select(o => o.GetComponent<Zombie>()).Where(z => z != null && !z.gameObject.activeInHierarchy)).Distinct())
         {
-            if (z.transform.parent != null && z.transform.parent == gc.recovery)
+            if (z.transform.parent == gc.recovery && !z.gameObject.activeSelf)
             {
                 continue;
             }
