@@ -84,7 +84,7 @@ public static class Scenes
         var player = Player(gc, 0, -6);
         var ground = Obj("Ground", null, 0, -6.5f, 3);
         Add<BoxCollider2D>(ground, c => { c.size = new Vector2(1200, 1); c.offset = new Vector2(300, 0); });
-        var wall = Obj("Wall", null, -20, 0, 3);
+        var wall = Obj("Wall", ground.transform, -40, 15, 14);
         Box(wall, 1, 30);
         var score = Text("最远距离", gc.DieUI.transform, "");
         mode.Score = score;

@@ -376,6 +376,7 @@ public class GameCenter : MonoBehaviour
     public void UI_Continue()
     {
         Time.timeScale = 1f;
+        Pause = false;
         UI_Pause_Prefab.gameObject.SetActive(false);
     }
     private void OnPauseInput(InputAction.CallbackContext context)
