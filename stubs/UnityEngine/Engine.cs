@@ -30,11 +30,24 @@ namespace UnityEngine
         public static void Print(string line) => Output?.Invoke(line);
 
         // marks a GameObject as an asset (a prefab): kept out of the scene, only cloned
-        public static GameObject Asset(GameObject go) { go.isAsset = true; return go; }
+        public static GameObject Asset(GameObject go) { go.isAsset = true; version++; return go; }
 
         public static IEnumerable<GameObject> SceneObjects => objects.Where(o => o.InScene).ToList();
-        public static IEnumerable<T> FindAll<T>() where T : Component =>
-            SceneObjects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).Where(c => !c.destroyed).ToList();
+        // the components of the live objects, worked out again only after the hierarchy changed
+        public static List<T> FindAll<T>() where T : Component
+        {
+            if (liveVersion != version)
+            {
+                live.Clear();
+                liveVersion = version;
+            }
+            if (!live.TryGetValue(typeof(T), out var list))
+                live[typeof(T)] = list = objects.Where(o => o.Live).SelectMany(o => o.components.OfType<T>()).ToList();
+            return (List<T>)list;
+        }
+        internal static int version;
+        static int liveVersion = -1;
+        static readonly Dictionary<Type, object> live = new Dictionary<Type, object>();
 
         public static void LoadScene(string name)
         {
@@ -46,6 +59,7 @@ namespace UnityEngine
             foreach (var go in objects.ToList()) if (go.Live) Deactivate(go);
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear();
+            version++;
             toDestroy.Clear();
             DG.Tweening.DOTween.KillAll();
             activeScene = name;
@@ -88,8 +102,7 @@ namespace UnityEngine
             if (pendingScene != null) LoadScene(pendingScene);
         }
 
-        static List<Behaviour> Behaviours() =>
-            objects.Where(o => o.Live).SelectMany(o => o.components.OfType<Behaviour>()).ToList();
+        static List<Behaviour> Behaviours() => FindAll<Behaviour>();
 
         internal static List<(GameObject go, bool live)> Snapshot(GameObject root)
         {
@@ -101,6 +114,7 @@ namespace UnityEngine
 
         internal static void Propagate(List<(GameObject go, bool live)> before)
         {
+            version++;
             if (loading) return;
             foreach (var (go, was) in before)
             {
@@ -203,6 +217,7 @@ namespace UnityEngine
                     g.destroyed = true;
                     foreach (var c in g.components) c.destroyed = true;
                     objects.Remove(g);
+                    version++;
                 }
             }
             else if (obj is Component c)
@@ -214,6 +229,7 @@ namespace UnityEngine
                 }
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
+                version++;
             }
         }
     }

@@ -49,6 +49,7 @@ namespace UnityEngine
             transform.gameObject = this;
             this.components.Add(transform);
             EngineHost.objects.Add(this);
+            EngineHost.version++;
             foreach (var t in components) if (t != typeof(RectTransform)) AddComponent(t);
         }
 
@@ -73,6 +74,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
             components.Add(c);
+            EngineHost.version++;
             Cloner.FillDefaults(c);
             if (Live && !EngineHost.loading && c is Behaviour b) EngineHost.Activate(b);
             return c;

@@ -132,13 +132,14 @@ namespace UnityEngine
         // one physics step: bodies move and land on static colliders, then trigger messages
         internal static void Simulate(float dt)
         {
-            var all = EngineHost.FindAll<Collider2D>().Where(c => c.enabled).ToList();
-            var solid = all.Where(c => !c.isTrigger && c.attachedRigidbody == null).ToList();
+            var all = EngineHost.FindAll<Collider2D>().Where(c => c.enabled).Select(c => (c, rb: c.attachedRigidbody)).ToList();
+            var solid = all.Where(x => !x.c.isTrigger && x.rb == null).Select(x => x.c).ToList();
+            var bodies = all.Where(x => !x.c.isTrigger && x.rb != null).ToLookup(x => x.rb, x => x.c);
             foreach (var rb in EngineHost.FindAll<Rigidbody2D>())
             {
                 rb.Step(dt);
                 if (rb.bodyType != RigidbodyType2D.Dynamic) continue;
-                foreach (var own in all.Where(c => !c.isTrigger && c.attachedRigidbody == rb))
+                foreach (var own in bodies[rb])
                     foreach (var s in solid)
                     {
                         var (a0, a1) = own.Bounds;
@@ -154,12 +155,12 @@ namespace UnityEngine
                         rb.transform.position = p;
                     }
             }
-            foreach (var t in all.Where(c => c.isTrigger))
+            foreach (var t in all.Where(x => x.c.isTrigger))
                 foreach (var o in all)
-                    if (o != t && (t.attachedRigidbody != null || o.attachedRigidbody != null) && Overlaps(t.Bounds, o.Bounds))
+                    if (o.c != t.c && (t.rb != null || o.rb != null) && Overlaps(t.c.Bounds, o.c.Bounds))
                     {
-                        foreach (var b in t.gameObject.components.OfType<MonoBehaviour>().ToList()) EngineHost.Send(b, "OnTriggerStay2D", o);
-                        foreach (var b in o.gameObject.components.OfType<MonoBehaviour>().ToList()) EngineHost.Send(b, "OnTriggerStay2D", t);
+                        foreach (var b in t.c.gameObject.components.OfType<MonoBehaviour>().ToList()) EngineHost.Send(b, "OnTriggerStay2D", o.c);
+                        foreach (var b in o.c.gameObject.components.OfType<MonoBehaviour>().ToList()) EngineHost.Send(b, "OnTriggerStay2D", t.c);
                     }
         }
     }
