@@ -295,8 +295,11 @@ public static class Scenes
     {
         var go = Obj(name, parent, x, 0);
         var zAnim = Anim(go, clips.Length > 0 ? "Walk" : null, clips);
-        zAnim.transitions.Add(new AnimatorTransition { from = "Walk", parameter = "Eat", value = true, to = "Eat" });
-        zAnim.transitions.Add(new AnimatorTransition { from = "Eat", parameter = "Eat", value = false, to = "Walk" });
+        if (ai == "普通僵尸AI")
+        {
+            zAnim.transitions.Add(new AnimatorTransition { from = "Walk", parameter = "Eat", value = true, to = "Eat" });
+            zAnim.transitions.Add(new AnimatorTransition { from = "Eat", parameter = "Eat", value = false, to = "Walk" });
+        }
         var z = Add<Zombie>(go, z2 =>
         {
             z2.MyOffset = new SelfOffset { LeftPosOffset = -0.6f * scale, RightPosOffset = 0.6f * scale, BodyOffset = 1 * scale, FootOffset = 0.1f };
@@ -344,7 +347,7 @@ public static class Scenes
             s.AttackPos = Obj("棍头", arm.transform, reach, 0).transform;
             s.AttackArea = 1.5f;
         });
-        Anim(arm.gameObject, "Swing", Clip("Swing", 0.8f, true, 0, null, Ev(0.4f, "AttackPlayer"), Ev(0.7f, "SetAttacked", i: 0)));
+        Anim(arm.gameObject, "Swing", Clip("Swing", 0.6f, true, 0, null, Ev(0.3f, "AttackPlayer"), Ev(0.55f, "SetAttacked", i: 0)));
         return z;
     }
 
@@ -394,6 +397,7 @@ public static class Scenes
             Clip("JumpPre", 0.3f), Clip("Attack", 0.5f, false, 1, null, Ev(0.25f, "AttackPlayer")), Clip("None", 0.02f, false, 1),
             Clip("liewalkpre", 0.5f, false, 0, "Walk"));
         var paper = Limb(z, "报纸", -0.8f, 1.5f, 0.3f, 1f, 40, BodyType.Null);
+        z.EatRange = new Vector2(3, 6);
         var erye = Add<二爷>(z.gameObject, e => e.Myself = z);
         Listen(paper.GetComponent<Health>().OnDie, erye, "PaperNone");
         Listen(z.MY_AI, erye, "报纸僵尸_AI");

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -26,4 +27,28 @@ public abstract class GameTest
     protected static GameCenter Center => GameCenter.instance;
     protected static Daifu Player => GameCenter.instance.Player;
     protected static Zombie Zombie(string name) => Build.Find<Zombie>(name);
+
+    // Level_N with one zombie left, put at x (the others are hidden by GameCenter as dead ones are)
+    protected static Zombie Only(string name, float x)
+    {
+        Load("Level_1");
+        Frames(2);
+        Zombie kept = null;
+        foreach (var z in EngineHost.SceneObjects.Select(o => o.GetComponent<Zombie>()).Where(z => z != null))
+        {
+            if (z.name == name)
+            {
+                kept = z;
+                z.transform.position = new Vector3(x, z.transform.position.y, 0);
+            }
+            else
+            {
+                z.NoActive = true;
+            }
+        }
+        return kept;
+    }
+
+    protected static float Health => Player.myhealth.CurrentHealth;
+    protected static int Shots => (int)Build.Get(Player.HandGun, "nowbulletcount");
 }
