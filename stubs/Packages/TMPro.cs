@@ -17,6 +17,4 @@ namespace TMPro
             }
         }
     }
-
-    public class TextMeshProUGUI : TMP_Text { }
 }

@@ -58,7 +58,6 @@ namespace UnityEngine
             t.localPosition = src.transform.localPosition;
             t.localRotation = src.transform.localRotation;
             t.localScale = src.transform.localScale;
-            if (t is RectTransform rt) rt.sizeDelta = ((RectTransform)src.transform).sizeDelta;
             return g;
         }
 

@@ -129,7 +129,6 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled => m_Enabled && gameObject.activeInHierarchy;
         // the engine's own per-frame work of a built-in component (animation), after the scripts' Update
         internal virtual void EngineTick(float dt) { }
     }
@@ -234,6 +233,5 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector2 sizeDelta;
     }
 }
