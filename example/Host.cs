@@ -158,7 +158,7 @@ public static class Host
         var gun = d.HandGun;
         Print($"player x={d.transform.position.x:F2} y={d.transform.position.y:F2} health={d.myhealth.CurrentHealth}/{d.myhealth.GetMaxHealth} sun={d.AllSun} " +
               $"weapon={(d.WeaponID == 2 ? "RPG" : "霰弹枪")} ammo={gun.BulletCount - (int)Build.Get(gun, "nowbulletcount")}/{gun.BulletCount} reloading={gun.Reloading} ground={d.isground}");
-        foreach (var z in EngineHost.FindAll<Zombie>().Concat(EngineHost.SceneObjects.Select(o => o.GetComponent<Zombie>()).Where(z => z != null && !z.gameObject.activeInHierarchy)).Distinct())
+        foreach (var z in EngineHost.SceneObjects.Select(o => o.GetComponent<Zombie>()).Where(z => z != null))
         {
             if (z.transform.parent == gc.recovery && !z.gameObject.activeSelf)
             {

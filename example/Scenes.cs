@@ -58,7 +58,7 @@ public static class Scenes
     static void Level()
     {
         var gc = Center();
-        var player = Player(gc, 0, 0);
+        Player(gc, 0, 0);
         Add<BoxCollider2D>(Obj("Ground", null, 190, -0.5f, 3), c => c.size = new Vector2(420, 1));
         Box(Obj("Wall", null, -21, 5, 3), 1, 12);
         var zombies = Obj("Zombies").transform;
@@ -81,7 +81,7 @@ public static class Scenes
     {
         var gc = Center();
         var mode = Add<Infinit_Mode>(Obj("Infinit_Mode"));
-        var player = Player(gc, 0, -6);
+        Player(gc, 0, -6);
         var ground = Obj("Ground", null, 0, -6.5f, 3);
         Add<BoxCollider2D>(ground, c => { c.size = new Vector2(1200, 1); c.offset = new Vector2(300, 0); });
         var wall = Obj("Wall", ground.transform, -40, 15, 14);

@@ -12,7 +12,7 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        class Persistent { public Object target; public string method; public object argument; }
+        class Persistent { public Object target; public string method; public object argument; public MethodInfo found; }
         List<Persistent> persistent = new List<Persistent>();
 
         // what the editor saves when a listener is wired in the inspector
@@ -26,10 +26,9 @@ namespace UnityEngine.Events
             {
                 if (p.target == null) continue;
                 var args = p.argument != null ? new[] { p.argument } : dynamicArgs;
-                var mi = p.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .FirstOrDefault(m => m.Name == p.method && m.GetParameters().Length == args.Length)
-                    ?? p.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .FirstOrDefault(m => m.Name == p.method && m.GetParameters().Length == 0);
+                var methods = p.found == null ? p.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
+                var mi = p.found ??= methods.FirstOrDefault(m => m.Name == p.method && m.GetParameters().Length == args.Length)
+                    ?? methods.FirstOrDefault(m => m.Name == p.method && m.GetParameters().Length == 0);
                 if (mi == null) { EngineHost.Print($"log: missing method {p.target.GetType().Name}.{p.method}"); continue; }
                 mi.Invoke(p.target, mi.GetParameters().Length == 0 ? null : args);
             }

@@ -11,11 +11,6 @@ public class PlayerInput : IDisposable
         Daifu.Enable();
     }
 
-    public void Disable()
-    {
-        Daifu.Disable();
-    }
-
     public void Dispose()
     {
         Daifu.Disable();
