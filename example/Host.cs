@@ -1,10 +1,12 @@
 // The host's commands: frames, held and tapped input actions, clicks on UI and OnGUI buttons, touches,
 // scene loads and a printout of the game's state.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -27,10 +29,11 @@ public static class Host
                 case "tap": Tap(p[1]); break;
                 case "click": Click(string.Join(" ", p.Skip(1))); break;
                 case "touch": Touch(Num(p[1]), Num(p[2])); break;
+                case "drag": Drag(Num(p[1])); break;
                 case "load": SceneManager.LoadScene(p[1]); break;
                 case "state": State(); break;
                 case "quit": return false;
-                default: Print($"unknown command: {p[0]} (frames N, hold ACTION [x [y]], release ACTION, tap ACTION, click LABEL, touch X Y, load SCENE, state, quit)"); break;
+                default: Print($"unknown command: {p[0]} (frames N, hold ACTION [x [y]], release ACTION, tap ACTION, click LABEL, touch X Y, drag DX, load SCENE, state, quit)"); break;
             }
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
@@ -104,10 +107,35 @@ public static class Host
         Release(name);
     }
 
+    // also presses the OnGUI button under the point (GUI rectangles count from the top-left corner, y down)
     public static void Touch(float x, float y)
     {
+        EngineHost.PendingTouch = new Vector2(x, EngineHost.ScreenSize.y - y);
         Action("MousePos")?.Press(new Vector2(x, y));
         Tap("TouchClick");
+        EngineHost.PendingTouch = null;
+    }
+
+    // the UI that takes the pointer (the menu's level list)
+    static List<MonoBehaviour> Draggable() => EngineHost.FindAll<MonoBehaviour>().Where(h => h is IPointerDownHandler).ToList();
+
+    // the pointer goes down on the list, moves its content by DX pixels for a frame, as a ScrollRect does, and comes up
+    public static void Drag(float dx)
+    {
+        var list = Draggable();
+        if (list.Count == 0)
+        {
+            Print("nothing to drag here");
+            return;
+        }
+        var data = new PointerEventData();
+        list.ForEach(h => ((IPointerDownHandler)h).OnPointerDown(data));
+        foreach (var t in list.Select(h => (RectTransform)h.transform).Distinct())
+        {
+            t.anchoredPosition += Vector2.right * dx;
+        }
+        EngineHost.Frame();
+        list.OfType<IPointerUpHandler>().ToList().ForEach(h => h.OnPointerUp(data));
     }
 
     // a UI button by its label (exact first, then the start of it), else an OnGUI button drawn in the next frame
@@ -150,6 +178,10 @@ public static class Host
     {
         var gc = GameCenter.instance;
         Print($"scene {SceneManager.GetActiveScene().name}  time {Time.time:F2}  timeScale {Time.timeScale}");
+        foreach (var t in Draggable().Select(h => (RectTransform)h.transform).Distinct())
+        {
+            Print($"list x={t.anchoredPosition.x:F1}");
+        }
         if (!gc || !gc.Player)
         {
             return;

@@ -71,7 +71,12 @@ public static class Scenes
         ConeZombie(zombies, 100);
         Giant(zombies, 120);
         Spring(140);
-        Add<BackGround>(Obj("BackGround", null, 0, 5), b => b.BackGroundMoveSpeed = 0.5f);
+        var background = Add<BackGround>(Obj("BackGround", null, 0, 5), b => b.BackGroundMoveSpeed = 0.5f);
+        Add<SpriteRenderer>(Add<AutoMove>(Obj("云", background.transform, 10, 6)).gameObject);
+        var rooms = Add<ProCamera2DRooms>(gc.ProCamera2D.gameObject, r => r.Rooms = new List<Rect> { new Rect(-30, -20, 170, 60), new Rect(140, -20, 270, 60) });
+        var roomsLog = Add<RoomsEventsExample>(Obj("RoomsEvents"));
+        Listen(rooms.OnStartedTransition, roomsLog, "StartedRoomTransition");
+        Listen(rooms.OnFinishedTransition, roomsLog, "FinishedRoomTransition");
         var exit = Obj("Exit", null, 160, 0);
         exit.tag = "Exit";
         Box(exit, 2, 6, 0, 3, true);

@@ -1,4 +1,6 @@
-// Jobs 10, 11 and 12: the spring hooks Daifu, the exit completes the level, pause stops time.
+// Jobs 10, 11 and 12: the spring hooks Daifu, the exit completes the level, pause stops time; passing the spring
+// moves the camera's target into the next room.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -28,6 +30,16 @@ public class LevelTests : GameTest
         Frames(40);
         Assert.True(Player.isground);
         Assert.Equal(0, Player.transform.position.y, 1);
+    }
+
+    [Fact]
+    public void PassingTheSpringLogsTheRoomTransition()
+    {
+        WalkFrom("Level_1", 130, 5);
+        Assert.DoesNotContain(Lines, l => l.Contains("Room Transition"));
+        WalkFrom("Level_1", 146, 5);
+        Assert.Equal(new[] { "log: Started Room Transition - Current Room:1 - Previous Room:0", "log: Finished Room Transition - Current Room:1 - Previous Room:0" },
+            Lines.Where(l => l.Contains("Room Transition")));
     }
 
     [Fact]

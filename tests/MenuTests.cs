@@ -1,4 +1,5 @@
-// Job 1: the menu lists the unlocked levels, a level button loads its level, clearing the data resets the progress.
+// Job 1: the menu lists the unlocked levels, a level button loads its level, clearing the data resets the progress,
+// the list springs back when dragged past its ends.
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -38,5 +39,19 @@ public class MenuTests : GameTest
         Frames(1);
         Assert.Equal(1, DataSave.DataSaveCenter.MaxLevel);
         Assert.Equal(new[] { "LEVEL_1", "过关解锁下一关" }, Listed());
+    }
+
+    [Fact]
+    public void TheLevelListStaysWhileHeldAndSpringsBackPastEitherEnd()
+    {
+        Menu(1);
+        var list = (RectTransform)Build.Find<LevelSelect>("LevelSelect").LevelParent;
+        Host.Drag(2000);
+        Assert.Equal(2000, list.anchoredPosition.x);
+        Frames(20);
+        Assert.Equal(0, list.anchoredPosition.x, 1);
+        Host.Drag(-9000);
+        Frames(20);
+        Assert.InRange(list.anchoredPosition.x, 3 * -320f, -320f);
     }
 }

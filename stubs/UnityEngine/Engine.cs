@@ -20,6 +20,8 @@ namespace UnityEngine
         public static Vector2 ScreenSize = new Vector2(1920, 1080);
         // the label of the OnGUI button the host clicks; GUI.Button clears it when it draws that button
         public static string PendingClick;
+        // the GUI point (from the top-left, y down) the host touches; GUI.Button clears it when its rectangle holds it
+        public static Vector2? PendingTouch;
 
         internal static List<GameObject> objects = new List<GameObject>();
         internal static bool loading, inFrame;
@@ -273,8 +275,10 @@ namespace UnityEngine
         public static void Box(Rect position, string text) { }
         public static bool Button(Rect position, string text)
         {
-            if (EngineHost.PendingClick == null || !text.StartsWith(EngineHost.PendingClick)) return false;
+            bool touched = EngineHost.PendingTouch is Vector2 p && p.x >= position.x && p.x < position.x + position.width && p.y >= position.y && p.y < position.y + position.height;
+            if (!touched && (EngineHost.PendingClick == null || !text.StartsWith(EngineHost.PendingClick))) return false;
             EngineHost.PendingClick = null;
+            EngineHost.PendingTouch = null;
             EngineHost.Print($"click: {text}");
             return true;
         }

@@ -69,4 +69,11 @@ namespace UnityEngine.Events
             calls?.Invoke(arg0);
         }
     }
+
+    // two arguments, persistent listeners only (ProCamera2DRooms' room events)
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void Invoke(T0 arg0, T1 arg1) => InvokePersistent(new object[] { arg0, arg1 });
+    }
 }
