@@ -48,8 +48,8 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         {
             var cam = GetComponent<ProCamera2D>();
             if (cam.CameraTargets.Count == 0 || !cam.CameraTargets[0].TargetTransform) return;
-            Vector3 t = cam.CameraTargets[0].TargetTransform.position;
-            int room = Rooms.FindIndex(r => t.x >= r.x && t.x < r.x + r.width && t.y >= r.y && t.y < r.y + r.height);
+            Vector2 t = cam.CameraTargets[0].TargetTransform.position;
+            int room = Rooms.FindIndex(r => r.Contains(t));
             if (room < 0 || room == CurrentRoomIndex) return;
             int previous = CurrentRoomIndex;
             CurrentRoomIndex = room;

@@ -275,7 +275,7 @@ namespace UnityEngine
         public static void Box(Rect position, string text) { }
         public static bool Button(Rect position, string text)
         {
-            bool touched = EngineHost.PendingTouch is Vector2 p && p.x >= position.x && p.x < position.x + position.width && p.y >= position.y && p.y < position.y + position.height;
+            bool touched = EngineHost.PendingTouch is Vector2 p && position.Contains(p);
             if (!touched && (EngineHost.PendingClick == null || !text.StartsWith(EngineHost.PendingClick))) return false;
             EngineHost.PendingClick = null;
             EngineHost.PendingTouch = null;
