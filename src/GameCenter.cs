@@ -218,6 +218,7 @@ public class GameCenter : MonoBehaviour
 
     public void SetObjShowAndHide()
     {
+        WillDeleteObj.Clear();
         
         foreach (var i in AllRuntimeGameobj)
         {
@@ -362,6 +363,7 @@ public class GameCenter : MonoBehaviour
     }
     public void GameRestart()
     {
+        Player.MyPlayerInput.Dispose();
         Destroy(instance);
         DOTween.KillAll();
         instance = null;

@@ -73,6 +73,25 @@ public class CombatTests : GameTest
         Assert.All(hit, b => Assert.Equal(HitType.Melee, b.GetHealth.hittype));
     }
 
+    [Fact]
+    public void AConeInTheSwingsPathTakesTheSwingOnce()
+    {
+        var z = Only("路障僵尸", 0.7f);
+        Host.Click("上帝模式");
+        Host.Hold("StartPos_0", 1300, 500);
+        Host.Hold("Swap_0", 0, 50);
+        Frames(5);
+        Host.Release("Swap_0");
+        Frames(5);
+        Host.Hold("Melee");
+        Frames(3);
+        Host.Release("Melee");
+        Frames(20);
+        var cone = z.AllBodies.First(b => b.name == "路障").GetHealth;
+        Assert.InRange(cone.CurrentHealth, 100, 149);
+        Assert.All(z.AllBodies.Where(b => b.name != "路障"), b => Assert.Equal(b.GetHealth.GetMaxHealth, b.GetHealth.CurrentHealth));
+    }
+
     static void KillHead(string zombie)
     {
         var head = EngineHost.SceneObjects.First(o => o.name == zombie).GetComponent<Zombie>().AllBodies[0];
@@ -123,6 +142,9 @@ public class CombatTests : GameTest
         Load("Level_1");
         Frames(2);
         Host.Click("无限子弹");
+        Player.ShootBullet();
+        Player.ShootBullet();
+        Assert.Single(Lines, l => l == "sound: 霰弹枪");
         Host.Hold("Fire");
         Frames(100);
         Assert.True(Lines.Count(l => l == "sound: 霰弹枪") > 3);

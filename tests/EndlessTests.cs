@@ -39,4 +39,27 @@ public class EndlessTests : GameTest
         Assert.Equal(walked, DataSave.DataSaveCenter.MaxMiles);
         Assert.Equal($"最远距离:{walked}M!", Center.Infinit_Mode_Instance.Score.text);
     }
+
+    [Fact]
+    public void ARecycledZombieTakesBackNoBreakEffectThatAnotherLimbNowUses()
+    {
+        Load("Infinit_Mode");
+        Frames(10);
+        var first = Center.GetObject("普通僵尸_1", new Vector3(5, -6, 0)).GetComponent<Zombie>();
+        var second = Center.GetObject("普通僵尸_1", new Vector3(8, -6, 0)).GetComponent<Zombie>();
+        first.Init();
+        second.Init();
+        Frames(1);
+        first.AllBodies[3].GetHealth.Dodelta(-100);
+        first.BodyRecovery();
+        Frames(2);
+        var arm = second.AllBodies[3];
+        arm.GetHealth.Dodelta(-100);
+        var fx = arm.Allfx.Last();
+        first.Init();
+        first.BodyRecovery();
+        Frames(2);
+        Assert.True(fx.activeSelf);
+        Assert.Same(arm.transform, fx.transform.parent);
+    }
 }

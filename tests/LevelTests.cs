@@ -91,4 +91,19 @@ public class LevelTests : GameTest
         Frames(10);
         Assert.Equal(1f, Time.timeScale);
     }
+
+    [Fact]
+    public void AfterARestartPausePausesTheNewRun()
+    {
+        Load("Level_1");
+        Frames(2);
+        var oldPause = Player.MyPlayerInput.Daifu.Pause;
+        Center.GameRestart();
+        Frames(2);
+        // the key reaches every action still enabled, as a device does
+        oldPause.Press(Vector2.one);
+        Host.Tap("Pause");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(Center.UI_Pause_Prefab.activeSelf);
+    }
 }

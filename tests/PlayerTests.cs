@@ -31,6 +31,24 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void ARecoilShotJustAfterTakeOffIsNotCutShortAsALanding()
+    {
+        Load("Level_1");
+        Frames(10);
+        Host.Hold("StartPos_0", 1300, 500);
+        Host.Hold("Swap_0", 0, -50);
+        Frames(5);
+        Host.Release("Swap_0");
+        Host.Hold("Jump");
+        Frames(1);
+        Host.Hold("Fire");
+        Frames(1);
+        Host.Release("Jump");
+        Frames(2);
+        Assert.True(Player.Myrigidbody2d.velocity.y > 0 && Player.isjump == 1);
+    }
+
+    [Fact]
     public void ADashMovesFurtherThanWalking()
     {
         Load("Level_1");

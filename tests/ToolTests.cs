@@ -23,11 +23,11 @@ public class ToolTests : GameTest
     }
 
     // an endless run with a tree planted beside Daifu, as Infinit_Mode plants them ahead
-    static Tree PlantTree(int sun)
+    static Tree PlantTree(int sun, float away = 2)
     {
         Load("Infinit_Mode");
         Frames(10);
-        var tree = Center.GetObject("智慧树", Player.transform.position + Vector3.right * 2).GetComponent<Tree>();
+        var tree = Center.GetObject("智慧树", Player.transform.position + Vector3.right * away).GetComponent<Tree>();
         tree.Init(0);
         Player.AddSunAmount(sun);
         Frames(2);
@@ -53,6 +53,15 @@ public class ToolTests : GameTest
         Frames(30);
         Assert.Equal(100, Player.AllSun);
         Assert.True(tree.Icon.activeSelf);
+        Assert.Empty(EngineHost.FindAll<道具>());
+    }
+
+    [Fact]
+    public void ATouchOnATreeOutOfDaifusReachCostsNoSun()
+    {
+        PlantTree(1000, 6);
+        Frames(30);
+        Assert.Equal(1000, Player.AllSun);
         Assert.Empty(EngineHost.FindAll<道具>());
     }
 

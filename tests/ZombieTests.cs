@@ -87,6 +87,22 @@ public class ZombieTests : GameTest
         Assert.Equal("FootAttack", Zombie("红眼巨人").GetComponent<RedEyeGiant>().MyAnimancer.CurrentState.Name);
     }
 
+    [Fact]
+    public void TheRedEyeGiantsChargeStopsAtAWall()
+    {
+        var giant = Only("红眼巨人", 15).GetComponent<RedEyeGiant>();
+        var wall = new GameObject("墙");
+        wall.layer = 3;
+        wall.transform.position = new Vector3(10, 5, 0);
+        wall.AddComponent<BoxCollider2D>().size = new Vector2(1, 12);
+        for (int i = 0; i < 1000 && giant.MyAnimancer.CurrentState?.Name != "RushAttacking"; i++)
+        {
+            Frames(1);
+        }
+        Frames(30);
+        Assert.True(giant.transform.position.x > 11, $"x = {giant.transform.position.x}");
+    }
+
     static limbs Break(Zombie z, string part)
     {
         Frames(1);
@@ -107,9 +123,21 @@ public class ZombieTests : GameTest
     }
 
     [Fact]
-    public void LosingALegMakesTheZombieCrawl()
+    public void AZombieWithALimbWithoutSkinStillDies()
     {
         var z = Only("普通僵尸", 8);
+        z.AllBodies.First(b => b.name == "手臂1").Skin = null;
+        Break(z, "头");
+        Assert.True(z.isDie);
+        Assert.All(z.AllBodies, b => Assert.Null(b.transform.parent));
+    }
+
+    [Theory]
+    [InlineData("普通僵尸", 8)]
+    [InlineData("撑杆僵尸", 20)]
+    public void LosingALegMakesTheZombieCrawl(string name, float x)
+    {
+        var z = Only(name, x);
         Break(z, "腿1");
         Frames(30);
         Assert.False(z.isDie);

@@ -298,7 +298,8 @@ public class Zombie : SpawnBase
 			{
 				Myanimator.Play("lieWalk", 0, 0);
 			}
-			Myanimator.Play("Walk");
+			else
+				Myanimator.Play("Walk");
 		}
 		else if (!isAttacking)
 		{
@@ -419,7 +420,8 @@ public class Zombie : SpawnBase
 				}
 				if (item.Skin == null)
 					item.GetComponent<SpriteRenderer>().color = Color.red;
-				item.Skin.enabled = false;
+				else
+					item.Skin.enabled = false;
 				offline.Getrigidbody2d().bodyType = RigidbodyType2D.Dynamic;
 				offline.Getrigidbody2d().constraints = RigidbodyConstraints2D.None;
 				if (!offline.IsBreak)

@@ -149,7 +149,7 @@ public class Gun : MonoBehaviour
     /// </summary>
     public void ShootBullet()
     {
-        if ((nowbulletcount < BulletCount && nowattackcd <= 0)||isInfinityAmmo)
+        if ((nowbulletcount < BulletCount || isInfinityAmmo) && nowattackcd <= 0)
         {
 
             UnityAction ShootAction = SelectShootType(bullet_type);
@@ -426,6 +426,8 @@ public class Gun : MonoBehaviour
                         me = hitnow.collider;
                     }
                 }
+                if (AttackedAimes.Contains(me.gameObject))
+                    continue;
                 Vector3 direction2 = (PhysicsAttackPos.position - BeginPhysicsAttackPos).normalized;
                 me.GetComponent<Health>().Dodelta(AdditiveMeleeDamage * MeleeDamgemultiple, direction2, focuspos, HitType.Melee);
                 GameObject CloseAttackHit = GameCenter.instance.GetObject(GameCenter.instance.AllPrefabs["FightActionFx"], PhysicsAttackPos.position, Quaternion.identity);

@@ -149,6 +149,7 @@ public class Bullet : MonoBehaviour
     //子弹伤害判定
     public void HitAim(RaycastHit2D aim)
     {
+        if (aim.collider.gameObject == preaim) return;
         float s = 0;
         if (aim.collider.GetComponent<limbs>()) s = aim.collider.GetComponent<limbs>().ThroughProbability;
         if (Random.Range(0, 1f) > ThroughProbability + s && aim.collider.gameObject != preaim) BulletDestroy();

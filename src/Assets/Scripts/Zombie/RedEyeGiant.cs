@@ -63,7 +63,7 @@ public class RedEyeGiant : MonoBehaviour
                         GameCenter.instance.AddUpdateFunction(new TimeAction(0.5f, () =>
                       {
                           AttackPlayer();
-                          Myself.mTransform.Translate((-Myself.WalkDirection) *30 * Time.deltaTime * Vector2.right * Vertical_IsMove);
+                          Myself.mTransform.Translate((-Myself.WalkDirection) *30 * Time.deltaTime * Vector2.right * Vertical_IsMove * Horizontal_IsMove);
                           
 
                       }, () =>

@@ -110,7 +110,7 @@ public partial class Daifu : SpawnBase
          get { return isground; }
          set
          {
-                if (JudgeState.Contains("Sky_Fall"))
+                if (value && JudgeState.Contains("Sky_Fall"))
                 {
                     isjump = 0;
                     SkyShootForceTimes = 0;
@@ -345,7 +345,7 @@ public partial class Daifu : SpawnBase
           input_horizontal = Mathf.Clamp(input_horizontal, -1, 1);
           Input_Direction = (int)Mathf.Sign(Dir);
           Stop = (Dir == 0) ? true : false;
-          if (Dir > 0)
+          if (Dir != 0)
           {
                RunSpeedAdd = Mathf.Clamp(RunSpeedAdd + Time.deltaTime*4, 0, 10f);
           }
@@ -512,8 +512,8 @@ public partial class Daifu : SpawnBase
           Hand_Delta_1 = MyPlayerInput.Daifu.Swap_1.ReadValue<Vector2>();
           Start_point_1 = MyPlayerInput.Daifu.StartPos_1.ReadValue<Vector2>();
 
-          Hand_Delta_2 = MyPlayerInput.Daifu.Swap_1.ReadValue<Vector2>();
-          Start_point_2 = MyPlayerInput.Daifu.StartPos_1.ReadValue<Vector2>();
+          Hand_Delta_2 = MyPlayerInput.Daifu.Swap_2.ReadValue<Vector2>();
+          Start_point_2 = MyPlayerInput.Daifu.StartPos_2.ReadValue<Vector2>();
 
           Hand_Swap_Direction = Vector2.zero;
 
@@ -676,6 +676,8 @@ public partial class Daifu : SpawnBase
                          if (hitnow.collider.GetComponent<Health>().CurrentHealth > 0)
                               iHit = hitnow.collider;
                     }
+                    if (AttackedAimes.Contains(iHit.gameObject))
+                         continue;
                     Vector3 hitDir = (BodyAttackPos.position - BeginBodyAttackPos).normalized;
                     iHit.GetComponent<Health>().Dodelta(HandGun.AdditiveMeleeDamage, hitDir, hitPoint, HitType.Melee);
                     GameObject actionfx = GameCenter.instance.GetObject(GameCenter.instance.AllPrefabs["FightActionFx"], BodyAttackPos.position, Quaternion.identity);

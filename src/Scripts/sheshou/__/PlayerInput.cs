@@ -29,12 +29,14 @@ public class PlayerInput : IDisposable
         public InputAction StartPos_0 = new InputAction("StartPos_0", InputActionType.Value, "<Touchscreen>/touch0/startPosition");
         public InputAction Swap_1 = new InputAction("Swap_1", InputActionType.Value, "<Touchscreen>/touch1/delta");
         public InputAction StartPos_1 = new InputAction("StartPos_1", InputActionType.Value, "<Touchscreen>/touch1/startPosition");
+        public InputAction Swap_2 = new InputAction("Swap_2", InputActionType.Value, "<Touchscreen>/touch2/delta");
+        public InputAction StartPos_2 = new InputAction("StartPos_2", InputActionType.Value, "<Touchscreen>/touch2/startPosition");
         public InputAction MousePos = new InputAction("MousePos", InputActionType.Value, "<Pointer>/position");
         public InputAction TouchClick = new InputAction("TouchClick", InputActionType.Button, "<Pointer>/press");
 
         private InputAction[] All
         {
-            get { return new[] { Horizontal, Rush, Fire, Jump, Reload, Melee, Pause, Swap_0, StartPos_0, Swap_1, StartPos_1, MousePos, TouchClick }; }
+            get { return new[] { Horizontal, Rush, Fire, Jump, Reload, Melee, Pause, Swap_0, StartPos_0, Swap_1, StartPos_1, Swap_2, StartPos_2, MousePos, TouchClick }; }
         }
 
         public void Enable()

@@ -98,11 +98,11 @@ public class Tree : MonoBehaviour
 
         if (Vector2.Distance(touchpos, mTransform.position) < 4)
         {
-            if (GameCenter.instance.BuyTool(cost))
+            if (Vector2.Distance(GameCenter.instance.Player.mTransform.position, mTransform.position) < 4)
             {
 
 
-                if (Vector2.Distance(GameCenter.instance.Player.mTransform.position, mTransform.position) < 4)
+                if (GameCenter.instance.BuyTool(cost))
                 {
                     MyAnimancer.Play(AllAnimation[State]);
                     GameCenter.instance.GetObject("EndSun", GameCenter.instance.Player.mTransform.position,

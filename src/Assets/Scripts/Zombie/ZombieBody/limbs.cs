@@ -125,6 +125,7 @@ public class limbs : SpawnBase
         {
             GameCenter.instance.PutObject(item,0);
         }
+        Allfx.Clear();
         IsAddtoMapLoad = false;
         GameCenter.instance.RemoveActiveObj(GetFather());
         NoActive=true;
@@ -181,6 +182,7 @@ public class limbs : SpawnBase
     //断肢效果
     public void MyOnDie()
     {
+        bool isBody = gameObject.layer == 7;
         //从层“身体”变为层"被炸飞的肢体"
         gameObject.layer = 15;
         //释放自己
@@ -210,7 +212,7 @@ public class limbs : SpawnBase
             {
                 if (MyHinge2d)
                 {
-                    if (gameObject.layer == 7)//还是身体
+                    if (isBody)//还是身体
                     {
                         GameObject fx = GameCenter.instance.GetObject(GetHitMeleeFxs[UnityEngine.Random.Range(0, GetHitMeleeFxs.Count)], (Vector2)transform.position + MyHinge2d.anchor, Quaternion.Euler(0, 0, -Vector2.Angle(Vector2.right, Myhealth.EndHitDirection.normalized)));
                         GameCenter.instance.PutObject(fx, 2);
@@ -223,7 +225,7 @@ public class limbs : SpawnBase
             {
                 if (MyHinge2d)
                 {
-                    if (gameObject.layer == 7)
+                    if (isBody)
                     {
                         GameObject fx = GameCenter.instance.GetObject(GetHitFxs[UnityEngine.Random.Range(0, GetHitFxs.Count)], (Vector2)transform.position + MyHinge2d.anchor, Quaternion.Euler(0, 0, -Vector2.Angle(Vector2.right, Myhealth.EndHitDirection.normalized)));
                         GameCenter.instance.PutObject(fx, 2);
