@@ -78,10 +78,7 @@ public class CombatTests : GameTest
     {
         var z = Only("路障僵尸", 0.7f);
         Host.Click("上帝模式");
-        Host.Hold("StartPos_0", 1300, 500);
-        Host.Hold("Swap_0", 0, 50);
-        Frames(5);
-        Host.Release("Swap_0");
+        Aim(50);
         Frames(5);
         Host.Hold("Melee");
         Frames(3);

@@ -49,6 +49,15 @@ public abstract class GameTest
         return kept;
     }
 
+    // a swipe on the right of the screen raises (dy > 0) or lowers Daifu's aim
+    protected static void Aim(float dy)
+    {
+        Host.Hold("StartPos_0", 1300, 500);
+        Host.Hold("Swap_0", 0, dy);
+        Frames(5);
+        Host.Release("Swap_0");
+    }
+
     protected static float Health => Player.myhealth.CurrentHealth;
     protected static int Shots => (int)Build.Get(Player.HandGun, "nowbulletcount");
 }

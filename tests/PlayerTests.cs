@@ -35,10 +35,7 @@ public class PlayerTests : GameTest
     {
         Load("Level_1");
         Frames(10);
-        Host.Hold("StartPos_0", 1300, 500);
-        Host.Hold("Swap_0", 0, -50);
-        Frames(5);
-        Host.Release("Swap_0");
+        Aim(-50);
         Host.Hold("Jump");
         Frames(1);
         Host.Hold("Fire");
