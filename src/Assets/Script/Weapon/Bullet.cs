@@ -152,7 +152,7 @@ public class Bullet : MonoBehaviour
         if (aim.collider.gameObject == preaim) return;
         float s = 0;
         if (aim.collider.GetComponent<limbs>()) s = aim.collider.GetComponent<limbs>().ThroughProbability;
-        if (Random.Range(0, 1f) > ThroughProbability + s && aim.collider.gameObject != preaim) BulletDestroy();
+        if (Random.Range(0, 1f) > ThroughProbability + s) BulletDestroy();
         aim.collider.GetComponent<Health>()?.Dodelta(Damage,
             FlyDirection * AttackStrenth, aim.point, HitType.Shoot);
         Damage /= 2;
