@@ -318,20 +318,20 @@ public class Zombie : SpawnBase
 	}
 	public void IsBlankGround()
 	{
-		var right = MyTools.CreateOffsetRaycast2D(mTransform.position, new Vector2(MyOffset.LeftPosOffset, 0.5f + MyOffset.BodyOffset), Vector2.left, 0.5f, 8, -16776961, 16711935);
-		var left = MyTools.CreateOffsetRaycast2D(mTransform.position, new Vector2(MyOffset.RightPosOffset, 0.5f + MyOffset.BodyOffset), Vector2.right, 0.5f, 8, -16776961, 16711935);
+		var left = MyTools.CreateOffsetRaycast2D(mTransform.position, new Vector2(MyOffset.LeftPosOffset, 0.5f + MyOffset.BodyOffset), Vector2.left, 0.5f, 8, -16776961, 16711935);
+		var right = MyTools.CreateOffsetRaycast2D(mTransform.position, new Vector2(MyOffset.RightPosOffset, 0.5f + MyOffset.BodyOffset), Vector2.right, 0.5f, 8, -16776961, 16711935);
 
 
 
 		var down1 = MyTools.CreateOffsetRaycast2D(mTransform.position, new Vector2(MyOffset.LeftPosOffset - 0.1f, MyOffset.FootOffset), Vector2.down, 0.5f, 8, -16776961, 16711935);
 		var down2 = MyTools.CreateOffsetRaycast2D(mTransform.position, new Vector2(MyOffset.RightPosOffset + 0.1f, MyOffset.FootOffset), Vector2.down, 0.5f, 8, -16776961, 16711935);
-		if (right || !down1)
+		if (left || !down1)
 			if (WalkDirection == -1)
 			{
 				IsMove = 0;
 				return;
 			}
-		if (left || !down2)
+		if (right || !down2)
 			if (WalkDirection == 1)
 			{
 				IsMove = 0;
@@ -341,14 +341,14 @@ public class Zombie : SpawnBase
 		IsMove = 1;
 	}
 
-	public Collider2D[] get;
+	public Collider2D[] EatTargets;
 	public bool isAttacking;
 	public bool Attacked;
 
 	public void EatPlayer()
 	{
-		get = Physics2D.OverlapBoxAll(Eatpos.position, EatRange, 0, 512);
-		if (get.Length != 0)
+		EatTargets = Physics2D.OverlapBoxAll(Eatpos.position, EatRange, 0, 512);
+		if (EatTargets.Length != 0)
 		{
 			if (Attacked)
 				return;
@@ -369,7 +369,7 @@ public class Zombie : SpawnBase
 
 	public void EatPlayerDodelta()
 	{
-		if (get.Length != 0 && !isDie)
+		if (EatTargets.Length != 0 && !isDie)
 		{
 			GameCenter.instance.Player.myhealth.Dodelta(EatDamage);
 		}

@@ -35,7 +35,7 @@ public class Zombie_气球僵尸 : MonoBehaviour
 		{
 			return;
 		}
-		if (Myself.get.Length != 0)
+		if (Myself.EatTargets.Length != 0)
 		{
 			if (!Myself.isAttacking)
 			{
@@ -49,13 +49,13 @@ public class Zombie_气球僵尸 : MonoBehaviour
 		}
 		if ((bool)GameCenter.instance && !Myself.isAttacking && MyTools.GetAbs(Vector2.Distance(GameCenter.instance.Player.transform.position, base.transform.position)) > 2f)
 		{
-			int num = -(int)Mathf.Sign(GameCenter.instance.Player.transform.position.x - base.transform.position.x);
+			int faceDirection = -(int)Mathf.Sign(GameCenter.instance.Player.transform.position.x - base.transform.position.x);
 			WalkDirection = (GameCenter.instance.Player.transform.position - base.transform.position).normalized;
 			if (falled)
 			{
 				WalkDirection.y = 0f;
 			}
-			base.transform.localScale = new Vector3(MyTools.GetAbs(base.transform.localScale.x) * num, base.transform.localScale.y, base.transform.localScale.z);
+			base.transform.localScale = new Vector3(MyTools.GetAbs(base.transform.localScale.x) * faceDirection, base.transform.localScale.y, base.transform.localScale.z);
 			base.transform.Translate(Time.deltaTime * 5f * WalkDirection);
 		}
 	}
@@ -68,7 +68,7 @@ public class Zombie_气球僵尸 : MonoBehaviour
 	{
 		if ((bool)GameCenter.instance)
 		{
-			Myself.get = Physics2D.OverlapBoxAll(Myself.Eatpos.position, Myself.EatRange, 0f, 512);
+			Myself.EatTargets = Physics2D.OverlapBoxAll(Myself.Eatpos.position, Myself.EatRange, 0f, 512);
 		}
 	}
 

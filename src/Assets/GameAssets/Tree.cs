@@ -92,7 +92,7 @@ public class Tree : MonoBehaviour
                 : ImportantToolList[Random.Range(0, ImportantToolList.Count)]).GetComponent<道具>().Init();
     }
 
-    void Click(InputAction.CallbackContext co)
+    void Click(InputAction.CallbackContext context)
     {
         touchpos = Camera.main.ScreenToWorldPoint(GameCenter.instance.Player.MyPlayerInput.Daifu.MousePos.ReadValue<Vector2>());
 

@@ -88,7 +88,7 @@ public class Gun : MonoBehaviour
     private string ReloadSoundName;
     // 射击音效
     private string ShootSoundName;
-    Collider2D[] get;
+    Collider2D[] hits;
     /// <summary>
     /// 物理攻击开始时的位置
     /// </summary>
@@ -263,8 +263,8 @@ public class Gun : MonoBehaviour
                             {
 
                                 go.GetComponent<Bullet>().Init(shootdirection, 30, Damage + Damage * GameCenter.instance.Player.RunSpeedAdd * 0.1f, AttackStrenth, 0, 5,()=> {
-                                    get = Physics2D.OverlapCircleAll(go.transform.position, 6, 1152);
-                                    foreach (var item in get)
+                                    hits = Physics2D.OverlapCircleAll(go.transform.position, 6, 1152);
+                                    foreach (var item in hits)
                                     {
                                         item.GetComponent<Health>().Dodelta(-2000 + GameCenter.instance.Player.HandGun.Damage,(item.transform.position-go.transform.position).normalized, go.transform.position, HitType.Boom);
 
@@ -277,8 +277,8 @@ public class Gun : MonoBehaviour
                             else
                             {
                                 go.GetComponent<Bullet>().Init(shootdirection, 30, Damage + Damage * GameCenter.instance.Player.RunSpeedAdd * 0.1f, AttackStrenth, 0, 5, () => {
-                                    get = Physics2D.OverlapCircleAll(go.transform.position, 6, 1152);
-                                    foreach (var item in get)
+                                    hits = Physics2D.OverlapCircleAll(go.transform.position, 6, 1152);
+                                    foreach (var item in hits)
                                     {
                                         item.GetComponent<Health>().Dodelta(-2000 + GameCenter.instance.Player.HandGun.Damage, (item.transform.position - go.transform.position).normalized, go.transform.position, HitType.Boom);
 
@@ -318,8 +318,8 @@ public class Gun : MonoBehaviour
 
                         go.GetComponent<Bullet>().Init((ShootPos.position - HandHoldPos.position).normalized, 30, Damage + Damage * GameCenter.instance.Player.RunSpeedAdd * 0.1f, AttackStrenth, 0, 5,()=> {
                             
-                            get = Physics2D.OverlapCircleAll(go.transform.position, 6, 1152);
-                            foreach (var item in get)
+                            hits = Physics2D.OverlapCircleAll(go.transform.position, 6, 1152);
+                            foreach (var item in hits)
                             {
                                 item.GetComponent<Health>().Dodelta(-2000 + GameCenter.instance.Player.HandGun.Damage, (item.transform.position - go.transform.position).normalized, go.transform.position, HitType.Boom);
 
@@ -400,17 +400,17 @@ public class Gun : MonoBehaviour
         {
             MeleeDamgemultiple = Damagemultiple;
         }
-        get = Physics2D.OverlapCircleAll(PhysicsAttackPos.position, 1.1f, 1152);
+        hits = Physics2D.OverlapCircleAll(PhysicsAttackPos.position, 1.1f, 1152);
         if(BeforePoint == Vector3.zero)
         {
             BeforePoint = PhysicsAttackPos.position;
         }
-        bool flag = false;
-        for (int i = 0; i < get.Length; i++)
+        bool IsHit = false;
+        for (int i = 0; i < hits.Length; i++)
         {
-            if (get[i].GetComponent<Health>() && !AttackedAimes.Contains(get[i].gameObject))
+            if (hits[i].GetComponent<Health>() && !AttackedAimes.Contains(hits[i].gameObject))
             {
-                Collider2D me = get[i];
+                Collider2D me = hits[i];
                 Vector3 direction = (HandHoldPos.position - ShootPos.position).normalized;
 
                 hitnow = MyTools.CreateOffsetRaycast2D(ShootPos.position, Vector2.zero, direction, 6f, 128, -16776961, 16711935);
@@ -432,10 +432,10 @@ public class Gun : MonoBehaviour
                 me.GetComponent<Health>().Dodelta(AdditiveMeleeDamage * MeleeDamgemultiple, direction2, focuspos, HitType.Melee);
                 GameObject CloseAttackHit = GameCenter.instance.GetObject(GameCenter.instance.AllPrefabs["FightActionFx"], PhysicsAttackPos.position, Quaternion.identity);
                 GameCenter.instance.PutObject(CloseAttackHit, 2);
-                if (!flag)
+                if (!IsHit)
                 {
                     GameCenter.instance.CameraShake.Shake(0);
-                    flag = true;
+                    IsHit = true;
                 }
                 AttackedAimes.Add(me.gameObject);
             }

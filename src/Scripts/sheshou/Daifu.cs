@@ -812,7 +812,7 @@ public partial class Daifu : SpawnBase
           Gizmos.DrawWireSphere(transform.position + Vector3.right * LeftPosOffset, 0.05f);
      }
      private bool isAirJump = false;
-     private void fg(InputAction.CallbackContext a)
+     private void OnRushStarted(InputAction.CallbackContext context)
      {
           if (nowrushpcd <= 0 && isjump <= 0)
           {
@@ -830,14 +830,14 @@ public partial class Daifu : SpawnBase
                }
           }
      }
-     private void fh(InputAction.CallbackContext a)
+     private void OnRushCanceled(InputAction.CallbackContext context)
      {
           if ((!Isrush && Isrun) || (Isrun && Input_Direction != runDirection))
           {
                StopRun();
           }
      }
-     private void fi(InputAction.CallbackContext a)
+     private void OnJumpStarted(InputAction.CallbackContext context)
      {
           if (isjump < MaxJumpCount || isAirJump)
           {
@@ -846,7 +846,7 @@ public partial class Daifu : SpawnBase
                Jump();
           }
      }
-     private void fj(InputAction.CallbackContext a)
+     private void OnJumpCanceled(InputAction.CallbackContext context)
      {
           // 取消跳跃
           if (isjump > 0 && SkyShootForceTimes <= 0)
@@ -856,16 +856,16 @@ public partial class Daifu : SpawnBase
           // 进入空中状态
           JudgeState = "Sky_Fall";
      }
-     private void fk(InputAction.CallbackContext a) 
+     private void OnReloadStarted(InputAction.CallbackContext context) 
      {
           Myanimator.Play("Reload");
           HandGun.PlayAnimation("Reload");
      }
-     private void fl(InputAction.CallbackContext a) 
+     private void OnMeleeStarted(InputAction.CallbackContext context) 
      {
           Myanimator.Play("WaveGunPre", 1);
      }
-     private void fm(InputAction.CallbackContext a)
+     private void OnMeleeCanceled(InputAction.CallbackContext context)
      {
           Myanimator.Play("WaveGun", 1);
           if (HandGun.MeleeValue > 0.425f)

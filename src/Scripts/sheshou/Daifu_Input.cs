@@ -22,12 +22,12 @@ public partial class Daifu
     //按键监听
     private void Click_Input()
     {
-        MyPlayerInput.Daifu.Rush.started += fg;
-        MyPlayerInput.Daifu.Rush.canceled += fh;
-        MyPlayerInput.Daifu.Jump.started += fi;
-        MyPlayerInput.Daifu.Jump.canceled += fj;
-        MyPlayerInput.Daifu.Reload.started += fk;
-        MyPlayerInput.Daifu.Melee.started += fl;
-        MyPlayerInput.Daifu.Melee.canceled += fm;
+        MyPlayerInput.Daifu.Rush.started += OnRushStarted;
+        MyPlayerInput.Daifu.Rush.canceled += OnRushCanceled;
+        MyPlayerInput.Daifu.Jump.started += OnJumpStarted;
+        MyPlayerInput.Daifu.Jump.canceled += OnJumpCanceled;
+        MyPlayerInput.Daifu.Reload.started += OnReloadStarted;
+        MyPlayerInput.Daifu.Melee.started += OnMeleeStarted;
+        MyPlayerInput.Daifu.Melee.canceled += OnMeleeCanceled;
     }
 }

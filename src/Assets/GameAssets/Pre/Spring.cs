@@ -16,7 +16,7 @@ public class Spring : MonoBehaviour
     private void Start()
     {
         GameCenter.instance.MyUpdate += MyUpdate;
-        GameCenter.instance.Player.MyPlayerInput.Daifu.Jump.started += eh;
+        GameCenter.instance.Player.MyPlayerInput.Daifu.Jump.started += OnJumpStarted;
     }
     void MyUpdate()
     {
@@ -52,7 +52,7 @@ public class Spring : MonoBehaviour
         _LineRenderer.SetPosition(1, Point_2.position);
     }
 
-    void eh(InputAction.CallbackContext a)
+    void OnJumpStarted(InputAction.CallbackContext context)
     {
         if (PlayerHook)
         {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class BoomAttack : MonoBehaviour
 {
-    Collider2D[] get;
+    Collider2D[] hits;
     Transform mtransform;
     void Start()
     {
