@@ -543,7 +543,7 @@ public class GameCenter : MonoBehaviour
         }
         for (int i = 0; i < number; i++)
         {
-            GameObject temp = Instantiate(go) as GameObject;
+            GameObject temp = Instantiate(go);
 
             temp.name = go.name;
             temp.SetActive(false);

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using DarkTonic.MasterAudio;
@@ -9,7 +8,7 @@ using UnityEngine.Events;
 
 public class Zombie : SpawnBase
 {
-	public UnityEngine.Events.UnityAction ondieadditive;
+	public UnityAction ondieadditive;
 	public int ExternSun;
 
 	public SelfOffset MyOffset;
@@ -54,7 +53,7 @@ public class Zombie : SpawnBase
 	{
 		set
 		{
-			GameCenter.instance.MyUpdate = (UnityAction)Delegate.Remove(GameCenter.instance.MyUpdate, new UnityAction(MyBaseUpdateinvoke));
+			GameCenter.instance.MyUpdate -= MyBaseUpdateinvoke;
 			Myanimator.Play(Default_AnimationName);
 			Myanimator.enabled = false;
 		}
@@ -100,80 +99,34 @@ public class Zombie : SpawnBase
 		switch (bodytype)
 		{
 			case BodyType.Head:
+				if (UnityEngine.Random.Range(0f, 1f) < 0.7f)
 				{
-					UnityAction action =
-						  () =>
-						  {
-							  if (UnityEngine.Random.Range(0f, 1f) < 0.7f)
-							  {
-								  string eventName = "爆开";
-								  Vector3 soundLocation = mTransform.transform.position;
-								  float volumeFactor = 1f;
-								  float? busIndex = null;
-								  float pitch = 0f;
-								  string emitter = null;
-								  double? delay = null;
-
-								  MasterAudio.PlaySound3DAtVector3(eventName, soundLocation, volumeFactor, busIndex, pitch, emitter, delay);
-							  }
-							  CompleteDie(direction);
-						  };
-					action();
-					break;
+					MasterAudio.PlaySound3DAtVector3("爆开", mTransform.position);
 				}
+				CompleteDie(direction);
+				break;
 			case BodyType.Body:
+				if (UnityEngine.Random.Range(0f, 1f) < 0.7f)
 				{
-					UnityAction action =
-						  () =>
-						  {
-							  if (UnityEngine.Random.Range(0f, 1f) < 0.7f)
-							  {
-								  string eventName = "身体死亡";
-								  Vector3 soundLocation = mTransform.transform.position;
-								  float volumeFactor = 1f;
-								  float? busIndex = null;
-								  float pitch = 0f;
-								  string emitter = null;
-								  double? delay = null;
-
-								  MasterAudio.PlaySound3DAtVector3(eventName, soundLocation, volumeFactor, busIndex, pitch, emitter, delay);
-							  }
-							  CompleteDie(direction);
-						  };
-					action();
-					break;
+					MasterAudio.PlaySound3DAtVector3("身体死亡", mTransform.position);
 				}
+				CompleteDie(direction);
+				break;
 			case BodyType.Foot1:
-				{
-					UnityAction action =
-						() => { FootOver++; };
-					action();
-					break;
-				}
+				FootOver++;
+				break;
 			case BodyType.Foot2:
-				{
-					UnityAction action =
-						() => { FootOver++; };
-					action();
-					break;
-				}
-			default:
-				{
-					UnityAction action = () => { };
-					action();
-					break;
-				}
+				FootOver++;
+				break;
 		}
 	}
 
 	public void Awake()
 	{
-		{
-			Myanimator = GetComponent<Animator>();
-			mTransform = GetComponent<Transform>();
-			Defalut_WalkSpeed = WalkSpeed;
-			MyBaseUpdate.AddListener(() => { MyUpdate(); });
-		}
+		Myanimator = GetComponent<Animator>();
+		mTransform = GetComponent<Transform>();
+		Defalut_WalkSpeed = WalkSpeed;
+		MyBaseUpdate.AddListener(() => { MyUpdate(); });
 		foreach (var item in AllBodies)
 		{
 			item.Default_LocalTransform =
@@ -187,11 +140,8 @@ public class Zombie : SpawnBase
 	}
 	public void BodyRecovery()
 	{
-
-		{
-			GameCenter.instance.RemoveActiveObj(GetFather());
-			NoActive = true;
-		}
+		GameCenter.instance.RemoveActiveObj(GetFather());
+		NoActive = true;
 		foreach (var item in AllBodies)
 		{
 			if (item.gameObject.activeSelf)
@@ -250,12 +200,9 @@ public class Zombie : SpawnBase
 	}
 	public void 普通僵尸AI()
 	{
-
-		{
-			if (isDie || GameCenter.instance == null)
-				return;
-			EatPlayer();
-		}
+		if (isDie || GameCenter.instance == null)
+			return;
+		EatPlayer();
 		var offset = GameCenter.instance.Player.mTransform.position.x - mTransform.position.x;
 		if (!isAttacking && MyTools.GetAbs(offset) > 2f)
 		{
@@ -318,13 +265,13 @@ public class Zombie : SpawnBase
 	}
 	public void IsBlankGround()
 	{
-		var left = MyTools.CreateOffsetRaycast2D(mTransform.position, new Vector2(MyOffset.LeftPosOffset, 0.5f + MyOffset.BodyOffset), Vector2.left, 0.5f, 8, -16776961, 16711935);
-		var right = MyTools.CreateOffsetRaycast2D(mTransform.position, new Vector2(MyOffset.RightPosOffset, 0.5f + MyOffset.BodyOffset), Vector2.right, 0.5f, 8, -16776961, 16711935);
+		var left = MyTools.CreateOffsetRaycast2D(mTransform.position, new Vector2(MyOffset.LeftPosOffset, 0.5f + MyOffset.BodyOffset), Vector2.left, 0.5f, 8, Color.red, Color.green);
+		var right = MyTools.CreateOffsetRaycast2D(mTransform.position, new Vector2(MyOffset.RightPosOffset, 0.5f + MyOffset.BodyOffset), Vector2.right, 0.5f, 8, Color.red, Color.green);
 
 
 
-		var down1 = MyTools.CreateOffsetRaycast2D(mTransform.position, new Vector2(MyOffset.LeftPosOffset - 0.1f, MyOffset.FootOffset), Vector2.down, 0.5f, 8, -16776961, 16711935);
-		var down2 = MyTools.CreateOffsetRaycast2D(mTransform.position, new Vector2(MyOffset.RightPosOffset + 0.1f, MyOffset.FootOffset), Vector2.down, 0.5f, 8, -16776961, 16711935);
+		var down1 = MyTools.CreateOffsetRaycast2D(mTransform.position, new Vector2(MyOffset.LeftPosOffset - 0.1f, MyOffset.FootOffset), Vector2.down, 0.5f, 8, Color.red, Color.green);
+		var down2 = MyTools.CreateOffsetRaycast2D(mTransform.position, new Vector2(MyOffset.RightPosOffset + 0.1f, MyOffset.FootOffset), Vector2.down, 0.5f, 8, Color.red, Color.green);
 		if (left || !down1)
 			if (WalkDirection == -1)
 			{
@@ -394,17 +341,15 @@ public class Zombie : SpawnBase
 
 		if (isDie)
 			return;
+		GameCenter.instance.Player.AddSunAmount(UnityEngine.Random.Range(1, 4) * Mathf.Clamp(GameCenter.instance.MomentKill, 1, 10000) + ExternSun);
+		if (UnityEngine.Random.Range(0, Mathf.Clamp(6 - GameCenter.instance.MomentKill, 1, 6)) == 0)
 		{
-			GameCenter.instance.Player.AddSunAmount(UnityEngine.Random.Range(1, 4) * Mathf.Clamp(GameCenter.instance.MomentKill, 1, 10000) + ExternSun);
-			if (UnityEngine.Random.Range(0, Mathf.Clamp(6 - GameCenter.instance.MomentKill, 1, 6)) == 0)
-			{
-				if (!GameCenter.instance.Set_Infinit_Mode)
-					GameCenter.instance.SpawnATool(mTransform.position, (ToolsType)UnityEngine.Random.Range(1, 4)).GetComponent<道具>().Init();
-				else
-					GameCenter.instance.SpawnATool(mTransform.position, (ToolsType)UnityEngine.Random.Range(4, 7)).GetComponent<道具>().Init();
+			if (!GameCenter.instance.Set_Infinit_Mode)
+				GameCenter.instance.SpawnATool(mTransform.position, (ToolsType)UnityEngine.Random.Range(1, 4)).GetComponent<道具>().Init();
+			else
+				GameCenter.instance.SpawnATool(mTransform.position, (ToolsType)UnityEngine.Random.Range(4, 7)).GetComponent<道具>().Init();
 
 
-			}
 		}
 		foreach (var item in AllBodies)
 		{

@@ -22,10 +22,9 @@ public class Zombie_气球僵尸 : MonoBehaviour
 
 	private void Awake()
 	{
-		Zombie zombie = Myself;
-		zombie.ExtraInit += () =>
+		Myself.ExtraInit += () =>
 		{
-			base.transform.position += Vector3.up * UnityEngine.Random.Range(0, 50);
+			transform.position += Vector3.up * UnityEngine.Random.Range(0, 50);
 		};
 	}
 	public void 气球僵尸AI()
@@ -47,16 +46,16 @@ public class Zombie_气球僵尸 : MonoBehaviour
 		{
 			Myself.isAttacking = false;
 		}
-		if ((bool)GameCenter.instance && !Myself.isAttacking && MyTools.GetAbs(Vector2.Distance(GameCenter.instance.Player.transform.position, base.transform.position)) > 2f)
+		if (GameCenter.instance && !Myself.isAttacking && MyTools.GetAbs(Vector2.Distance(GameCenter.instance.Player.transform.position, transform.position)) > 2f)
 		{
-			int faceDirection = -(int)Mathf.Sign(GameCenter.instance.Player.transform.position.x - base.transform.position.x);
-			WalkDirection = (GameCenter.instance.Player.transform.position - base.transform.position).normalized;
+			int faceDirection = -(int)Mathf.Sign(GameCenter.instance.Player.transform.position.x - transform.position.x);
+			WalkDirection = (GameCenter.instance.Player.transform.position - transform.position).normalized;
 			if (falled)
 			{
 				WalkDirection.y = 0f;
 			}
-			base.transform.localScale = new Vector3(MyTools.GetAbs(base.transform.localScale.x) * faceDirection, base.transform.localScale.y, base.transform.localScale.z);
-			base.transform.Translate(Time.deltaTime * 5f * WalkDirection);
+			transform.localScale = new Vector3(MyTools.GetAbs(transform.localScale.x) * faceDirection, transform.localScale.y, transform.localScale.z);
+			transform.Translate(Time.deltaTime * 5f * WalkDirection);
 		}
 	}
 	public void setattacking()
@@ -66,7 +65,7 @@ public class Zombie_气球僵尸 : MonoBehaviour
 	}
 	public void LookPlayer()
 	{
-		if ((bool)GameCenter.instance)
+		if (GameCenter.instance)
 		{
 			Myself.EatTargets = Physics2D.OverlapBoxAll(Myself.Eatpos.position, Myself.EatRange, 0f, 512);
 		}
@@ -76,7 +75,7 @@ public class Zombie_气球僵尸 : MonoBehaviour
 	{
 		Ball.transform.parent = Myself.mTransform;
 		Ball.transform.localPosition = new Vector3(0.050001144f, 4.98f, 0.27499056f);
-		Ball.gameObject.SetActive(value: true);
+		Ball.gameObject.SetActive(true);
 		falling = false;
 		falled = false;
 	}
@@ -86,19 +85,19 @@ public class Zombie_气球僵尸 : MonoBehaviour
 		{
 			Ball.transform.parent = null;
 			Ball.Play();
-			MasterAudio.PlaySound3DAtVector3("气球爆", base.transform.position, 1f, null, 0f, null, null);
+			MasterAudio.PlaySound3DAtVector3("气球爆", transform.position);
 			falling = true;
-			RaycastHit2D raycastHit2D = MyTools.CreateOffsetRaycast2D(base.transform.position, Vector2.zero, Vector2.down, 100f, 8, -16776961, 16711935);
+			RaycastHit2D raycastHit2D = MyTools.CreateOffsetRaycast2D(transform.position, Vector2.zero, Vector2.down, 100f, 8, Color.red, Color.green);
 			if (raycastHit2D)
 			{
-				base.transform.DOMoveY(raycastHit2D.point.y, 1f).SetEase(Ease.InSine).OnComplete(delegate
+				transform.DOMoveY(raycastHit2D.point.y, 1f).SetEase(Ease.InSine).OnComplete(delegate
 				{
 					falling = false;
 					falled = true;
 				});
 				return;
 			}
-			base.transform.DOMoveY(base.transform.position.y - 70f, 6f).SetEase(Ease.InSine).OnComplete(delegate
+			transform.DOMoveY(transform.position.y - 70f, 6f).SetEase(Ease.InSine).OnComplete(delegate
 			{
 				falling = false;
 				falled = true;

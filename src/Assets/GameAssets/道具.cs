@@ -83,7 +83,7 @@ public class 道具 : MonoBehaviour
                 GameCenter.instance.Player.HandGun.BulletCount = GameCenter.instance.Player.HandGun.BulletCount + 2;
                 GameCenter.instance.Player.HandGun.SetNowBulletCount(0);
                 Showtext.GetComponent<TMP_Text>().text = "上限+2";
-                DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtVector3("霰弹枪换弹", transform.position);
+                MasterAudio.PlaySound3DAtVector3("霰弹枪换弹", transform.position);
             }),
             ToolsType.射击速度增加 => (() =>
             {
@@ -120,7 +120,7 @@ public class 道具 : MonoBehaviour
         GameCenter.instance.PutObject(gameObject);
         GameCenter.instance.PutObject(Showtext, 4f);
         Action.Invoke();
-        DarkTonic.MasterAudio.MasterAudio.StopAllOfSound("戴夫");
+        MasterAudio.StopAllOfSound("戴夫");
         MasterAudio.PlaySound3DAtVector3("戴夫", transform.position);
         MasterAudio.PlaySound3DAtVector3("获得", transform.position);
     }

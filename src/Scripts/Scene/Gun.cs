@@ -102,19 +102,17 @@ public class Gun : MonoBehaviour
         MyAnimator = GetComponent<Animator>();
         // 每帧减CD（用的变帧率，目前不帧率提高会导致射CD变低）
         GameCenter.instance.MyUpdate += AttackCdReduce;
+        if (bullet_type == BulletType.散弹)
         {
-            if (bullet_type == BulletType.散弹)
-            {
-                ReloadSoundName = "霰弹枪换弹";
-            }
-            else if (bullet_type == BulletType.RPG)
-            {
-                ReloadSoundName = "火箭弹换弹";
-            }
-            else
-            {
-                ReloadSoundName = "霰弹枪换弹";
-            }
+            ReloadSoundName = "霰弹枪换弹";
+        }
+        else if (bullet_type == BulletType.RPG)
+        {
+            ReloadSoundName = "火箭弹换弹";
+        }
+        else
+        {
+            ReloadSoundName = "霰弹枪换弹";
         }
     }
     /// <summary>
@@ -413,7 +411,7 @@ public class Gun : MonoBehaviour
                 Collider2D me = hits[i];
                 Vector3 direction = (HandHoldPos.position - ShootPos.position).normalized;
 
-                hitnow = MyTools.CreateOffsetRaycast2D(ShootPos.position, Vector2.zero, direction, 6f, 128, -16776961, 16711935);
+                hitnow = MyTools.CreateOffsetRaycast2D(ShootPos.position, Vector2.zero, direction, 6f, 128, Color.red, Color.green);
                 //伤害范围
                 Vector3 focuspos = PhysicsAttackPos.position;
 

@@ -17,17 +17,6 @@ public static class MyTools
         return hit;
     }
 
-    //颜色为0xRRGGBBAA的整数
-    public static RaycastHit2D CreateOffsetRaycast2D(Vector3 origin, Vector2 offset, Vector2 direction, float distance, int layerMask, int hitColor, int missColor)
-    {
-        return CreateOffsetRaycast2D(origin, offset, direction, distance, layerMask, ToColor(hitColor), ToColor(missColor));
-    }
-
-    private static Color ToColor(int rgba)
-    {
-        return new Color((rgba >> 24 & 255) / 255f, (rgba >> 16 & 255) / 255f, (rgba >> 8 & 255) / 255f, (rgba & 255) / 255f);
-    }
-
     //直接子物体
     public static List<Transform> GetAllChild(Transform parent)
     {

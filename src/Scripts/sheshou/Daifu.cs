@@ -103,7 +103,7 @@ public partial class Daifu : SpawnBase
      private float Android_Swap_Hight;
      private void GetMousePostionAndDirection()
      {
-          AimMousePos = BodyBone.position + (float)MouseDirection * Vector3.right * (810 - MyTools.GetAbs(Android_Swap_Hight)) + Vector3.up * Android_Swap_Hight ;
+          AimMousePos = BodyBone.position + MouseDirection * Vector3.right * (810 - MyTools.GetAbs(Android_Swap_Hight)) + Vector3.up * Android_Swap_Hight ;
      }
      public bool IsGround
      {
@@ -344,7 +344,7 @@ public partial class Daifu : SpawnBase
           input_horizontal = Mathf.MoveTowards(input_horizontal, Dir, Time.deltaTime * 6);
           input_horizontal = Mathf.Clamp(input_horizontal, -1, 1);
           Input_Direction = (int)Mathf.Sign(Dir);
-          Stop = (Dir == 0) ? true : false;
+          Stop = Dir == 0;
           if (Dir != 0)
           {
                RunSpeedAdd = Mathf.Clamp(RunSpeedAdd + Time.deltaTime*4, 0, 10f);
@@ -556,8 +556,7 @@ public partial class Daifu : SpawnBase
           Isrush = true;
           Myanimator.Play($"Rush_{Rush_Id}");
           gameObject.layer = 8;
-          float n = 6;
-          RunSpeedAdd = Mathf.Clamp(RunSpeedAdd + n, 0, 10f);
+          RunSpeedAdd = Mathf.Clamp(RunSpeedAdd + 6, 0, 10f);
           rushdirection = FaceDirection;
      }
      private void RushBack()

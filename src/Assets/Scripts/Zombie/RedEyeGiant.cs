@@ -107,7 +107,7 @@ public class RedEyeGiant : MonoBehaviour
                     MyAnimancer.TryPlay("Walk",0.3f).Speed=0.5f;
                     Myself.WalkDirection =-(int)Mathf.Sign(dirx);
                     Myself.mTransform.localScale = new Vector3(Myself.WalkDirection * MyTools.GetAbs(Myself.mTransform.localScale.x),Myself.mTransform.localScale.y, Myself.mTransform.localScale.z);
-                    Myself.mTransform.Translate((Vector3.left) * Time.deltaTime * Myself.WalkSpeed * (float)Myself.WalkDirection * Myself.IsMove);
+                    Myself.mTransform.Translate((Vector3.left) * Time.deltaTime * Myself.WalkSpeed * Myself.WalkDirection * Myself.IsMove);
                     
                 
                 }
