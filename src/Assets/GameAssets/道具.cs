@@ -34,9 +34,9 @@ public class 道具 : MonoBehaviour
 
     private void OnDisable()
     {
-        foreach (var VARIABLE in MyTools.GetAllChild(mtransform))
+        foreach (var child in MyTools.GetAllChild(mtransform))
         {
-            VARIABLE.gameObject.SetActive(false);
+            child.gameObject.SetActive(false);
         }
     }
 

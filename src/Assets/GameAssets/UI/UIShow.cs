@@ -8,9 +8,9 @@ public class UIShow : MonoBehaviour
     public UnityEvent ShowAction;
     private void OnEnable()
     {
-        foreach (var VARIABLE in AllNeedAnimationUI)
+        foreach (var item in AllNeedAnimationUI)
         {
-            VARIABLE.aim.DOAnchorPos(VARIABLE.Aimpoint, VARIABLE.Time).SetEase(Ease.OutBack);
+            item.aim.DOAnchorPos(item.Aimpoint, item.Time).SetEase(Ease.OutBack);
         }
         ShowAction.Invoke();
     }
