@@ -113,8 +113,6 @@ public class Zombie : SpawnBase
 				CompleteDie(direction);
 				break;
 			case BodyType.Foot1:
-				FootOver++;
-				break;
 			case BodyType.Foot2:
 				FootOver++;
 				break;
